@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace RenviVia
+{
+    public partial class App : Application
+    {
+    }
+}
