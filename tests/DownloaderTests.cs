@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
-using System.Threading;
-using SnapchatDownloader;
 using Xunit;
 
 namespace SnapchatDownloader.Tests
@@ -21,20 +18,10 @@ namespace SnapchatDownloader.Tests
             Environment.SetEnvironmentVariable("SE_BROWSER_PATH", Path.Combine(root, "stubs", "chromium"));
             server = Process.Start(new ProcessStartInfo("python3", Path.Combine(root, "stubs", "societools", "server.py"))
             {
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
+                RedirectStandardOutput = true
             });
-            for (var tries = 0; ; tries++)
-            {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", 8443)) return;
-                }
-                catch (SocketException) when (tries < 100 && !server.HasExited)
-                {
-                    Thread.Sleep(100);
-                }
-            }
+            if (server.StandardOutput.ReadLine() == null)
+                throw new InvalidOperationException("The stand-in page did not start.");
         }
 
         public void Dispose()
