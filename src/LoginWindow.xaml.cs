@@ -127,7 +127,15 @@ namespace RenviVia
 
         private string DecryptKey(string key)
         {
-            return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(key));
+            try
+            {
+                return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(key));
+            }
+            catch (FormatException)
+            {
+                // Not Base64: no valid credentials, so the key file gets deleted
+                return string.Empty;
+            }
         }
 
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
