@@ -13,8 +13,8 @@ namespace RenviVia
         public string RenviViaDataFilePath { get; private set; }
 
         private List<Account> accounts = new List<Account>();
-        private string KeyFileName; // Declaration of KeyFileName variable
-        private const string RenviViaFolderName = "RenviViaData"; // Constant for RenviViaData folder name
+        private string keyFilePath;
+        private const string RenviViaFolderName = "RenviViaData";
 
         public LoginWindow()
         {
@@ -37,7 +37,7 @@ namespace RenviVia
                 Directory.CreateDirectory(renviViaPath);
             }
 
-            KeyFileName = Path.Combine(renviViaPath, "login.key");
+            keyFilePath = Path.Combine(renviViaPath, "login.key");
         }
 
         private async void Login_Click(object sender, RoutedEventArgs e)
@@ -91,7 +91,6 @@ namespace RenviVia
                 Directory.CreateDirectory(renviViaPath);
             }
             
-            var keyFilePath = KeyFileName;
             if (File.Exists(keyFilePath))
             {
                 var encryptedKey = File.ReadAllText(keyFilePath);
@@ -117,7 +116,7 @@ namespace RenviVia
         private void SaveKey(string username, string password)
         {
             var encryptedKey = EncryptKey(username + ":" + password);
-            File.WriteAllText(KeyFileName, encryptedKey);
+            File.WriteAllText(keyFilePath, encryptedKey);
         }
 
         private string EncryptKey(string key)
