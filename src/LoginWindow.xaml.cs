@@ -93,13 +93,13 @@ namespace RenviVia
             
             if (File.Exists(keyFilePath))
             {
-                var encryptedKey = File.ReadAllText(keyFilePath);
-                var decryptedKey = DecryptKey(encryptedKey).Split(':');
+                var encodedKey = File.ReadAllText(keyFilePath);
+                var credentials = DecodeKey(encodedKey).Split(':');
 
-                if (decryptedKey.Length == 2)
+                if (credentials.Length == 2)
                 {
-                    var username = decryptedKey[0];
-                    var password = decryptedKey[1];
+                    var username = credentials[0];
+                    var password = credentials[1];
 
                     if (await VerifyCredentials(username, password))
                     {
@@ -115,16 +115,16 @@ namespace RenviVia
 
         private void SaveKey(string username, string password)
         {
-            var encryptedKey = EncryptKey(username + ":" + password);
-            File.WriteAllText(keyFilePath, encryptedKey);
+            var encodedKey = EncodeKey(username + ":" + password);
+            File.WriteAllText(keyFilePath, encodedKey);
         }
 
-        private string EncryptKey(string key)
+        private string EncodeKey(string key)
         {
             return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(key));
         }
 
-        private string DecryptKey(string key)
+        private string DecodeKey(string key)
         {
             try
             {
